@@ -1,0 +1,12 @@
+using EnhancedUI.EnhancedScroller;
+using UnityEngine;
+
+/// <summary>
+/// Cell view the monster scroller recycles for each MonsterCellData.
+/// </summary>
+public class MonsterCellView : EnhancedScrollerCellView
+{
+	public void SetData(MonsterCellData data)
+	{
+	}
+}
