@@ -1,0 +1,16 @@
+// Stand-in for the HorizontalScrollSnap UI extension: it keeps the current item and page.
+using UnityEngine;
+
+public class HorizontalScrollSnap : MonoBehaviour
+{
+    public int[] ItemsPerPage;
+    public int CurrentItem, CurrentPage;
+
+    public void Init(int[] itemsPerPage) { ItemsPerPage = itemsPerPage; }
+
+    public void JumpToIndex(int item, int page)
+    {
+        CurrentItem = item;
+        CurrentPage = page;
+    }
+}
