@@ -9,7 +9,7 @@ using UnityEngine.UI;
 public class MapConfirmControllerNew : MonoBehaviour, IEnhancedScrollerDelegate
 {
 public TransitionalObject transitConfirm;
-public MapConfirmController oldMapConfirmController;
+public MapConfirmControllerNew oldMapConfirmController;
 public TransitionGroup transitBorder;
 public TransitionGroup transitDiamondGroup;
 public GameObject MapDataPanel;
@@ -933,6 +933,7 @@ return true;
 }
 
 void LoadNewScene(){
+newLoading.instance.LoadNewScene(thisdata.NameScene);
 }
 
 public void ButtonHomeClick(){

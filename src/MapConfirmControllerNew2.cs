@@ -470,5 +470,6 @@ public class MapConfirmControllerNew2 : MonoBehaviour {
 
     private void LoadNewScene()
     {
+        newLoading.instance.LoadNewScene(thisdata.NameScene);
     }
 }

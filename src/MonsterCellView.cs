@@ -6,7 +6,10 @@ using UnityEngine;
 /// </summary>
 public class MonsterCellView : EnhancedScrollerCellView
 {
+	public UnityEngine.UI.Text InfoText;
+
 	public void SetData(MonsterCellData data)
 	{
+		InfoText.text = data.Info;
 	}
 }

@@ -31,15 +31,25 @@ public class MonsterInfoController : MonoBehaviour, IEnhancedScrollerDelegate
 	public void Show()
 	{
 		transitMonsterInfo.TriggerTransition();
+		_data = new List<MonsterCellData>();
+		foreach (CreepMapDataBlock creep in DataController.GetCurrentMapData().CreepsPrefabTypes)
+		{
+			_data.Add(new MonsterCellData { Info = creep.TextInfo });
+		}
+		scrollerRect = monsterScroller.GetComponent<RectTransform>();
+		monsterScroller.Delegate = this;
+		monsterScroller.onSnapDone = OnSnapDone;
+		monsterScroller.ReloadData();
+		monsterScroller.JumpToDataIndex(0);
 	}
 
 	/// <summary>
-	/// Hides this panel and shows the MapConfirmController screen.
+	/// Hides this panel and shows the MapConfirmControllerNew screen.
 	/// </summary>
 	public void BackHome()
 	{
 		transitMonsterInfo.TriggerFadeOut();
-		FindObjectOfType<MapConfirmController>().Show();
+		FindObjectOfType<MapConfirmControllerNew>().Show();
 	}
 
 	void OnSnapDone ()

@@ -29,6 +29,7 @@ public class TowerCellView : EnhancedScrollerCellView
         transform.localEulerAngles = Vector3.zero;
         Texture2D tex = Celldata.data.IconShop as Texture2D;
         Sprite sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
+        image.sprite = sprite;
         prefabID = Celldata.data._UnitTower.prefabID;
         _isUnlock = isUnlock;
         _isNew = isNew;

@@ -110,7 +110,7 @@ public class TowerScrollController : MonoBehaviour, IEnhancedScrollerDelegate
         EVROVIA.TD.SoundManager.Instance.PlayNormalClick();
         transitShopPanel.TriggerGroupFadeOut();
 
-        var confirmMap = FindObjectOfType<MapConfirmController>();
+        var confirmMap = FindObjectOfType<MapConfirmControllerNew>();
         if( confirmMap != null ) { confirmMap.Show(null); }
         if (transitPopupDiamondBoxes.isActiveAndEnabled)
         {

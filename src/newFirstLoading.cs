@@ -70,9 +70,9 @@ public class newFirstLoading : MonoBehaviour
 
     public void DoneLoading()
     {
-        // Once the tutorial is at END, the panel is hidden only when no TutorialManager is found
+        // Once the tutorial is at None, the panel is hidden only when no TutorialManager is found
         // below.
-        if (TutorialManager.GetCurrentTutStep() != Tutorial.TUTORIAL_STEP.END)
+        if (TutorialManager.GetCurrentTutStep() != TutorialManager.TutStep.None)
         {
             Hide();
         }

@@ -46,6 +46,7 @@ namespace UnityEngine
         internal bool activeSelfFlag = true, isAsset, keepOnLoad;
         public Transform transform;
         public int layer;
+        public GameObject gameObject { get { return this; } }
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, new RectTransform()) { }
