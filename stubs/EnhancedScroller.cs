@@ -22,7 +22,7 @@ namespace EnhancedUI.EnhancedScroller
 
     /// <summary>
     /// Cells lie side by side, sized by the delegate; the visible ones are asked of the delegate and
-    /// recycled per prefab. The viewport width is the scroller's RectTransform width.
+    /// recycled per prefab, and named "Cell n" after their data index. The viewport width is the scroller's RectTransform width.
     /// </summary>
     public class EnhancedScroller : MonoBehaviour
     {
@@ -95,6 +95,7 @@ namespace EnhancedUI.EnhancedScroller
             {
                 if (offsets[i + 1] <= ScrollPosition || offsets[i] >= ScrollPosition + ViewportWidth) continue;
                 EnhancedScrollerCellView view = Delegate.GetCellView(this, i, i);
+                view.name = "Cell " + i;
                 view.dataIndex = i;
                 view.cellIndex = i;
                 view.transform.localPosition = new Vector3(offsets[i] - ScrollPosition, 0, 0);

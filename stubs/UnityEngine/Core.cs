@@ -76,14 +76,16 @@ namespace UnityEngine
 
         public T GetComponent<T>() { foreach (Component c in components) if (c is T t && !c.destroyed) return t; return default(T); }
         public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
-        public T AddComponent<T>() where T : Component, new()
+        public T AddComponent<T>() where T : Component, new() { return (T)AddComponent(typeof(T)); }
+        public Component AddComponent(Type type)
         {
-            T c = new T();
+            Component c = (Component)Activator.CreateInstance(type);
             c.gameObject = this;
             components.Add(c);
             if (inScene && activeInHierarchy) Engine.Activate(this);
             return c;
         }
+        public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
         public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>()
         {
@@ -158,7 +160,7 @@ namespace UnityEngine
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; stack.Push(routine); }
 
-        internal bool Ready { get { return Engine.frame >= resumeFrame && Time.time >= resumeAt && (waitFor == null || waitFor.done); } }
+        internal bool Ready { get { return Engine.frame >= resumeFrame && Time.time + Engine.Epsilon >= resumeAt && (waitFor == null || waitFor.done); } }
 
         internal void Step()
         {
@@ -203,6 +205,7 @@ namespace UnityEngine
         internal static string pendingScene;
         static float fixedAccumulator;
         public const float FrameTime = 1f / 30f;
+        internal const float Epsilon = 1e-3f;
 
         internal static IEnumerable<GameObject> SceneObjects() { return all.Where(go => go.inScene).ToList(); }
 
@@ -268,6 +271,19 @@ namespace UnityEngine
             return obj;
         }
 
+        /// <summary>Host-side: every object of the scene, active or not.</summary>
+        public static List<GameObject> Scene() { return SceneObjects().ToList(); }
+
+        /// <summary>Host-side: a click on a scene object; OnMouseDown reaches it only while its collider is enabled.</summary>
+        public static bool Tap(GameObject go)
+        {
+            Collider c = go.GetComponent<Collider>();
+            Collider2D c2 = go.GetComponent<Collider2D>();
+            if (!go.activeInHierarchy || !((c != null && c.enabled) || (c2 != null && c2.enabled))) return false;
+            foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>()) if (b.isActiveAndEnabled) Send(b, "OnMouseDown");
+            return true;
+        }
+
         /// <summary>Host-side: advances the game by this many seconds in frames.</summary>
         public static void Advance(float seconds)
         {
@@ -293,7 +309,7 @@ namespace UnityEngine
                 if (!c.done && c.Ready && !c.owner.destroyed) c.Step();
             coroutines.RemoveAll(c => c.done || c.owner.destroyed);
 
-            foreach (Invocation inv in invokes.Where(i => i.due <= Time.time).ToList())
+            foreach (Invocation inv in invokes.Where(i => i.due <= Time.time + Epsilon).ToList())
             {
                 invokes.Remove(inv);
                 if (!inv.target.destroyed) Send(inv.target, inv.method);
