@@ -172,7 +172,8 @@ public static class Program
         }
         catch (TargetInvocationException e)
         {
-            throw e.InnerException;
+            System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+            throw;
         }
     }
 

@@ -186,7 +186,7 @@ public static class Scenes
         }
         for (int i = 0; i < select.MapCells.Length; i++)
         {
-            Image node = Ui<Image>(GameData.Maps.MapsData[i].Name, select.PlanetMaps[i / 4].transform, 200 + 250 * (i % 4), 450, 80, 80);
+            Image node = Ui<Image>(GameData.Maps.MapsData[i].Name, select.PlanetMaps[i / 4].transform, 150 + 140 * i, 450, 80, 80);
             select.MapCells[i] = node.gameObject.AddComponent<newMapCell>();
             node.gameObject.AddComponent<Button>().onClick.AddPersistentListener(select.MapCells[i], "OnClick");
         }

@@ -67,6 +67,7 @@ public class newShop : MonoBehaviour
 	private bool isDefaultTabShow;
 
 	protected void Start() {
+		_DataController = DataController.Instance();
 		Singleton<ServicesManager>.Instance.Init();
 
 		// Restore maps only the one-time products. Gem packs are left out because they have no

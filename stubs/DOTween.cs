@@ -60,6 +60,8 @@ namespace DG.Tweening
                 foreach (Tweener t in running.ToList())
                     if (t.Advance(Time.deltaTime)) running.Remove(t);
             }
+
+            void OnDestroy() { running.Clear(); }
         }
     }
 }

@@ -230,7 +230,7 @@ namespace UnityEngine
             MethodInfo m = FindMethod(c.GetType(), message);
             if (m == null) return;
             try { m.Invoke(c, null); }
-            catch (TargetInvocationException e) { throw e.InnerException; }
+            catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
         }
 
         /// <summary>Awake and OnEnable for every behaviour that has just become active.</summary>

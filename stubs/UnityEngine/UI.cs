@@ -41,7 +41,7 @@ namespace UnityEngine.Events
                 object arg = call.argument ?? (hasDynamic ? dynamicArgument : null);
                 object[] args = ps.Length == 0 ? null : new[] { ps[0].ParameterType.IsInstanceOfType(arg) ? arg : Convert.ChangeType(arg, ps[0].ParameterType) };
                 try { m.Invoke(call.target, args); }
-                catch (TargetInvocationException e) { throw e.InnerException; }
+                catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
             }
         }
     }
