@@ -384,8 +384,8 @@ EventManager.GetViewHandler(0).ShopTowerLock(index+1);
 
 
 
-GoldPrice.text = _dataTowerCell[index].data.PriceList[towerLVIndex+1].ToString();
-if(_dataTowerCell[index].data.PriceList[towerLVIndex+1] == 0){
+GoldPrice.text = _dataTowerCell[index].data.PriceList[Mathf.Min(towerLVIndex+1, _dataTowerCell[index].data.PriceList.Count-1)].ToString();
+if(_dataTowerCell[index].data.PriceList[Mathf.Min(towerLVIndex+1, _dataTowerCell[index].data.PriceList.Count-1)] == 0){
 GoldPrice.text = "FREE";
 }
 
