@@ -45,6 +45,7 @@ public static class Program
 
     public static void Run(string line)
     {
+        line = Regex.Replace(line, "\\s+# .*$", "");
         List<string> words = Regex.Matches(line, "\"([^\"]*)\"|(\\S+)").Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Value).ToList();
         if (words.Count == 0 || words[0].StartsWith("#")) return;
         Console.WriteLine("> " + line);

@@ -146,10 +146,7 @@ namespace UnityEngine.UI
         public float verticalNormalizedPosition { get { return v; } set { v = Mathf.Clamp01(value); } }
     }
 
-    public class CanvasGroup : Component
-    {
-        public float alpha = 1f;
-    }
+    public class CanvasGroup : Component { }
 
     public class Canvas : Behaviour { }
 
