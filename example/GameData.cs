@@ -72,8 +72,7 @@ public static class GameData
 
     public static GameObject Prefab(string name)
     {
-        GameObject go = Engine.AsPrefab(new GameObject(name));
-        return go;
+        return Engine.AsPrefab(new GameObject(name));
     }
 
     /// <summary>A data block by its name, for typed commands that pass one.</summary>
