@@ -75,7 +75,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { foreach (Component c in components) if (c is T t && !c.destroyed) return t; return default(T); }
-        public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
         public T AddComponent<T>() where T : Component, new() { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type type)
         {
