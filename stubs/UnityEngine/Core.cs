@@ -298,11 +298,13 @@ namespace UnityEngine
             Time.time += Time.deltaTime;
             Time.timeSinceLevelLoad += Time.deltaTime;
 
-            foreach (Behaviour b in LiveBehaviours())
+            // Destroy waits for the end of the frame and new objects start next frame, so one list serves the frame.
+            List<Behaviour> live = SceneObjects().SelectMany(g => g.components).OfType<Behaviour>().Where(b => !b.destroyed).ToList();
+            foreach (Behaviour b in live)
                 if (!b.started && b.isActiveAndEnabled && b.awoken) { b.started = true; Send(b, "Start"); }
             for (fixedAccumulator += Time.deltaTime; fixedAccumulator >= 0.02f; fixedAccumulator -= 0.02f)
-                foreach (Behaviour b in LiveBehaviours()) if (b.started && b.isActiveAndEnabled) Send(b, "FixedUpdate");
-            foreach (Behaviour b in LiveBehaviours()) if (b.started && b.isActiveAndEnabled) Send(b, "Update");
+                foreach (Behaviour b in live) if (b.started && b.isActiveAndEnabled) Send(b, "FixedUpdate");
+            foreach (Behaviour b in live) if (b.started && b.isActiveAndEnabled) Send(b, "Update");
 
             foreach (Coroutine c in coroutines.ToList())
                 if (!c.done && c.Ready && !c.owner.destroyed) c.Step();
@@ -315,11 +317,6 @@ namespace UnityEngine
             }
             Input.EndFrame();
             EndOfFrame();
-        }
-
-        static List<Behaviour> LiveBehaviours()
-        {
-            return SceneObjects().SelectMany(g => g.components).OfType<Behaviour>().Where(b => !b.destroyed).ToList();
         }
 
         internal static void EndOfFrame()
