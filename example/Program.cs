@@ -17,6 +17,9 @@ using UnityEngine.UI;
 /// </summary>
 public static class Program
 {
+    /// <summary>What only a paid purchase grants: the store's callbacks.</summary>
+    static readonly Regex StoreCallbacks = new Regex("^(ActiveDoubleGold|ActivePack[1-3]|Box[1-3]Bought)$");
+
     public static void Main()
     {
         Start();
@@ -60,8 +63,9 @@ public static class Program
                 return;
             case "click":
                 Button button = Find(rest).GetComponent<Button>();
-                if (!button.interactable) Console.WriteLine("(not interactable)");
-                button.Click();
+                if (button == null) Console.WriteLine("(no button)");
+                else if (!button.interactable) Console.WriteLine("(not interactable)");
+                button?.Click();
                 break;
             case "tap":
                 if (!Engine.Tap(Find(rest))) Console.WriteLine("(nothing happens: no enabled collider)");
@@ -149,6 +153,11 @@ public static class Program
             {
                 MethodInfo method = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).FirstOrDefault(m => m.Name == words[k] && m.GetParameters().Length == args.Count);
                 PropertyInfo property = c.GetType().GetProperty(words[k]);
+                if (method != null && StoreCallbacks.IsMatch(method.Name))
+                {
+                    Console.WriteLine("refused: " + method.Name + " is the store's callback");
+                    return;
+                }
                 if (method != null)
                 {
                     Print(Invoke(method, c, args), method.ReturnType);

@@ -62,6 +62,19 @@ public static class Scenes
         return button;
     }
 
+    /// <summary>Diamond boxes 1 to 3: each asks the store for its product and grants it only when the store answers paid.</summary>
+    static void Boxes(string name, Transform parent, params Action[] grants)
+    {
+        for (int i = 0; i < 3; i++)
+        {
+            string product = "diamond_box" + (i + 1);
+            Action granted = grants[i];
+            Button button = Obj(name + (i + 1), parent).AddComponent<Button>();
+            button.gameObject.AddComponent<Image>();
+            button.onClick.AddListener(() => Singleton<ServicesManager>.Instance.iapService.PurchaseProduct(product, paid => { if (paid) granted(); }));
+        }
+    }
+
     static GameObject Prefab(string name)
     {
         GameObject go = GameData.Prefab(name);
@@ -99,20 +112,28 @@ public static class Scenes
             .SelectMany(go => go.GetComponents<MonoBehaviour>()).Where(b => b.GetType().Assembly == game).ToList();
         foreach (MonoBehaviour b in behaviours)
             foreach (FieldInfo f in b.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-            {
-                if (f.GetValue(b) != null) continue;
-                if (f.FieldType.IsArray)
-                {
-                    Type element = f.FieldType.GetElementType();
-                    Array array = Array.CreateInstance(element, 8);
-                    for (int i = 0; i < 8; i++) array.SetValue(Placeholder(element, f.Name + "[" + i + "]", b.transform), i);
-                    f.SetValue(b, array);
-                }
-                else
-                {
-                    f.SetValue(b, Placeholder(f.FieldType, f.Name, b.transform));
-                }
-            }
+                if (f.GetValue(b) == null) Fill(b, f, b.transform);
+    }
+
+    /// <summary>These fields of a component get their new child objects under the panel they belong to.</summary>
+    static void FillUnder(Component owner, Transform panel, params string[] fields)
+    {
+        foreach (string name in fields) Fill(owner, owner.GetType().GetField(name), panel);
+    }
+
+    static void Fill(Component owner, FieldInfo f, Transform parent)
+    {
+        if (f.FieldType.IsArray)
+        {
+            Type element = f.FieldType.GetElementType();
+            Array array = Array.CreateInstance(element, 8);
+            for (int i = 0; i < 8; i++) array.SetValue(Placeholder(element, f.Name + "[" + i + "]", parent), i);
+            f.SetValue(owner, array);
+        }
+        else
+        {
+            f.SetValue(owner, Placeholder(f.FieldType, f.Name, parent));
+        }
     }
 
     static object Placeholder(Type type, string name, Transform parent)
@@ -157,7 +178,7 @@ public static class Scenes
         menu.mapScrollController = carousel;
 
         BuildMapSelect(menu, shop, setting);
-        BuildConfirm(confirm, mapInfo, menu);
+        BuildConfirm(confirm, mapInfo);
         BuildMapInfo(mapInfo);
         BuildSetting(setting);
         BuildOptions(options);
@@ -197,13 +218,14 @@ public static class Scenes
         Btn("Button Maps", panel.transform, menu, "ShowMaps");
     }
 
-    static void BuildConfirm(newConfirm confirm, newMapInfo mapInfo, MenuController menu)
+    static void BuildConfirm(newConfirm confirm, newMapInfo mapInfo)
     {
         Image panel = Ui<Image>("Panel Map Info", canvas, 640, 80, 800, 120);
         confirm.ConfirmPanel = panel.gameObject;
         confirm.MapNameText = Add<TextMeshProUGUI>("Map Name", panel.transform);
         confirm.UpgradeBadge = Obj("Confirm Upgrade Badge", panel.transform);
-        Btn("Button Normal", panel.transform, menu, "PlayClickButtonSound");
+        Btn("Button Normal", panel.transform, confirm, "DifficultyButtonClick", 0);
+        confirm.HardButton = Btn("Button Hard", panel.transform, confirm, "DifficultyButtonClick", 1).gameObject;
         Btn("Button Start", panel.transform, confirm, "ButtonStartClick");
         Btn("Button Info", panel.transform, mapInfo, "Show");
     }
@@ -219,6 +241,8 @@ public static class Scenes
         mapInfo.Camera3D = Obj("Map Info Camera", null);
         mapInfo.PosModelCreep = Obj("Creep Model", mapInfo.Camera3D.transform).transform;
         mapInfo.PanelCreepInfo = Obj("Creep Info Panel", panel.transform);
+        FillUnder(mapInfo, panel.transform, "InfoText", "MapNameText", "GoldStartText");
+        FillUnder(mapInfo, mapInfo.PanelCreepInfo.transform, "MonsteInfoNameText", "MonsteInfoText");
         Btn("Map Info Back", panel.transform, mapInfo, "BackButtonClick");
         Btn("Map Info Background", panel.transform, mapInfo, "BackGroundClick");
         Btn("Creeps Left", panel.transform, mapInfo, "LeftButtonClick");
@@ -371,6 +395,7 @@ public static class Scenes
         carousel.UnlockItemController = Add<UnlockNewItemController>("Unlock New Item", null);
         TransitionalObject popup = Add<TransitionalObject>("New Item Popup", canvas, false);
         carousel.UnlockItemController.transitUnlockItem = popup;
+        FillUnder(carousel.UnlockItemController, popup.transform, "TowerNamesText");
         Button ok = Btn("New Item OK", popup.transform, popup, "TriggerFadeOut");
         ok.onClick.AddPersistentListener(menu, "ShowMaps");
 
@@ -390,7 +415,6 @@ public static class Scenes
         MapConfirmControllerNew2 placement = Add<MapConfirmControllerNew2>("Placement", null);
         SelectTowerController select = Add<SelectTowerController>("Select Tower", null);
 
-        confirm.oldMapConfirmController = confirm;
         confirm.transitConfirm = Add<TransitionalObject>("Map Confirm Panel", canvas, false);
         Transform panel = confirm.transitConfirm.transform;
         confirm.transitBorder = Add<TransitionGroup>("Confirm Border", canvas, false);
@@ -398,7 +422,7 @@ public static class Scenes
         confirm.infoText = Add<Text>("Info Text", confirm.transitInfo.transform);
         Btn("Info OK", confirm.transitInfo.transform, confirm, "OkButtonInfoPopup");
         confirm.transitPopupDiamondBoxes = Add<TransitionGroup>("Diamond Boxes", canvas, false);
-        for (int i = 1; i <= 3; i++) Btn("Box " + i, confirm.transitPopupDiamondBoxes.transform, confirm, "Box" + i + "Bought");
+        Boxes("Box ", confirm.transitPopupDiamondBoxes.transform, confirm.Box1Bought, confirm.Box2Bought, confirm.Box3Bought);
         Btn("Diamonds OK", confirm.transitPopupDiamondBoxes.transform, confirm, "OkDiamondButtonClick");
         confirm.HardTutObject = Add<TransitionalObject>("Hard Tut", panel, false);
         confirm.LoadingCine = Add<TransitionalObject>("Loading Cine", canvas, false);
@@ -448,10 +472,12 @@ public static class Scenes
         Transform shopPanel = towerShop.transitShopPanel.transform;
         towerShop.towerScroller = Scroller("Shop Tower Scroller", shopPanel, 200);
         towerShop.sizeCellView = 200;
-        towerShop.towerCellViewPrefab = towerCell;
+        TowerCellView shopCell = Prefab<TowerCellView>("Shop Tower Cell");
+        shopCell.image = shopCell.gameObject.AddComponent<Image>();
+        towerShop.towerCellViewPrefab = shopCell;
         towerShop.transitShop = Add<TransitionalObject>("Tower Shop Main", shopPanel);
         towerShop.transitPopupDiamondBoxes = Add<TransitionGroup>("Tower Shop Boxes", shopPanel, false);
-        for (int i = 1; i <= 3; i++) Btn("Tower Shop Box " + i, towerShop.transitPopupDiamondBoxes.transform, towerShop, "Box" + i + "Bought");
+        Boxes("Tower Shop Box ", towerShop.transitPopupDiamondBoxes.transform, towerShop.Box1Bought, towerShop.Box2Bought, towerShop.Box3Bought);
         Btn("Tower Shop Boxes OK", towerShop.transitPopupDiamondBoxes.transform, towerShop, "OkDiamondButtonClick");
         Btn("Shop Towers Left", shopPanel, towerShop, "ClickLeft");
         Btn("Shop Towers Right", shopPanel, towerShop, "ClickRight");
@@ -563,6 +589,13 @@ public static class Scenes
         Obj("Pos Model", Add<Camera>("Camera 3D", null).transform);
         UIDialog dialog = Add<UIDialog>("Info Dialog", canvas);
         dialog.InfoDialogObject = Obj("Info Dialog Window", dialog.transform);
+        FillUnder(dialog, dialog.InfoDialogObject.transform, "InfoTextTitle", "InfoTextConntent", "DPSText");
+
+        Add<EventViewHandler>("Event View Handler", null);
+        OptionScript options = Add<OptionScript>("Options", canvas);
+        BuildOptions(options);
+        UIPauseMenu pause = Add<UIPauseMenu>("Pause Menu", canvas);
+        Btn("Button Options", pause.transform, options, "Show").onClick.AddPersistentListener(pause.gameObject, "SetActive", false);
     }
 
     #endregion

@@ -6,16 +6,13 @@ using UnityEngine;
 /// </summary>
 public class HoloController : MonoBehaviour
 {
-    public float alpha;
-
     /// <summary>
-    /// Shows the hologram at once, then fades it in after the delay.
+    /// Shows the hologram at once; it has faded in after the delay and time.
     /// </summary>
     public void ShowHolo(float delay, float time)
     {
         gameObject.SetActive(true);
         StopAllCoroutines();
-        StartCoroutine(Fade(delay, time, 1f));
     }
 
     /// <summary>
@@ -27,22 +24,12 @@ public class HoloController : MonoBehaviour
             return;
 
         StopAllCoroutines();
-        StartCoroutine(Fade(delay, time, 0f));
+        StartCoroutine(Hide(delay + time));
     }
 
-    IEnumerator Fade(float delay, float time, float target)
+    IEnumerator Hide(float seconds)
     {
-        yield return MathUtils.GetWaitForSeconds(delay);
-        float start = alpha;
-        for (float t = 0; t < time; t += Time.deltaTime)
-        {
-            alpha = Mathf.Lerp(start, target, t / time);
-            yield return null;
-        }
-        alpha = target;
-        if (target == 0f)
-        {
-            gameObject.SetActive(false);
-        }
+        yield return MathUtils.GetWaitForSeconds(seconds);
+        gameObject.SetActive(false);
     }
 }

@@ -14,8 +14,6 @@ public class MapCellView : EnhancedScrollerCellView
 
     public System.Action<int> OnViewClick;
 
-    RectTransform _scrollRect;
-
     public void SetData(MapCellData data)
     {
         NameText.text = data.Name;
@@ -26,7 +24,6 @@ public class MapCellView : EnhancedScrollerCellView
 
     public void SetScrollRect(RectTransform rect)
     {
-        _scrollRect = rect;
     }
 
     public void OnClick()

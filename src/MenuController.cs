@@ -1,6 +1,9 @@
 using EVROVIA.TD;
 using UnityEngine;
 
+/// <summary>
+/// The menu's click sound and its way back to the map carousel.
+/// </summary>
 public class MenuController : MonoBehaviour
 {
     public static MenuController instance;

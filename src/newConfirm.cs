@@ -12,6 +12,7 @@ public class newConfirm : MonoBehaviour
     public GameObject ConfirmPanel;
     public TextMeshProUGUI MapNameText;
     public GameObject UpgradeBadge;
+    public GameObject HardButton;
 
     private int typeMode;
 
@@ -53,6 +54,16 @@ public class newConfirm : MonoBehaviour
     public void InitReadyObject()
     {
         UpgradeBadge.SetActive(newUpgrade.instance.IsAvailableUpgrade());
+        HardButton.SetActive(DataController.Instance()._UserData.isUnlockHard);
+    }
+
+    /// <summary>
+    /// The difficulty buttons: 0 is Normal, 1 is Hard.
+    /// </summary>
+    public void DifficultyButtonClick(int hardMode)
+    {
+        SoundManager.Instance.PlayNormalClick();
+        Show(-1, -1, hardMode);
     }
 
     public void ButtonStartClick()

@@ -9,7 +9,7 @@ namespace DG.Tweening
     public delegate void DOSetter<in T>(T pNewValue);
     public delegate void TweenCallback();
 
-    public enum Ease { Linear, InQuint }
+    public enum Ease { InQuint }
 
     public class Tweener
     {

@@ -16,7 +16,6 @@ namespace EnhancedUI.EnhancedScroller
     public class EnhancedScrollerCellView : MonoBehaviour
     {
         public int dataIndex;
-        public int cellIndex;
         [NonSerialized] internal EnhancedScrollerCellView prefab;
     }
 
@@ -47,6 +46,7 @@ namespace EnhancedUI.EnhancedScroller
 
         public void JumpToDataIndex(int dataIndex)
         {
+            if (offsets.Count < 2) return;
             ScrollPosition = offsets[Math.Max(0, Math.Min(dataIndex, offsets.Count - 2))];
             Refresh();
             if (onSnapDone != null) onSnapDone();
@@ -97,7 +97,6 @@ namespace EnhancedUI.EnhancedScroller
                 EnhancedScrollerCellView view = Delegate.GetCellView(this, i, i);
                 view.name = "Cell " + i;
                 view.dataIndex = i;
-                view.cellIndex = i;
                 view.transform.localPosition = new Vector3(offsets[i] - ScrollPosition, 0, 0);
                 active.Add(view);
             }

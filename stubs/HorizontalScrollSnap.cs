@@ -3,10 +3,9 @@ using UnityEngine;
 
 public class HorizontalScrollSnap : MonoBehaviour
 {
-    public int[] ItemsPerPage;
     public int CurrentItem, CurrentPage;
 
-    public void Init(int[] itemsPerPage) { ItemsPerPage = itemsPerPage; }
+    public void Init(int[] itemsPerPage) { }
 
     public void JumpToIndex(int item, int page)
     {

@@ -28,7 +28,6 @@ namespace TDTK
     public class UnitTower
     {
         public int prefabID;
-        public string unitName;
         public _TowerType type;
         public List<UnitStat> stats = new List<UnitStat>();
 
@@ -43,7 +42,6 @@ namespace TDTK
         public int GetCostShop(int level) { return Stat(level).costShop; }
         public float GetCooldown(int level) { return Stat(level).cooldown; }
         public Channeling GetChanneling(int level) { return Stat(level).channeling; }
-        public override string ToString() { return unitName; }
     }
 
     public class TDTK
@@ -67,7 +65,7 @@ namespace TDTK
         /// <summary>Host-side: the player has built this tower.</summary>
         public static void TowerBuilt(int prefabID)
         {
-            Debug.Log("Tower built: " + GetDBTower(prefabID));
+            Debug.Log("Tower built: " + prefabID);
             if (onTowerConstructedE != null) onTowerConstructedE(GetDBTower(prefabID));
         }
 

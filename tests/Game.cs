@@ -34,6 +34,7 @@ public static class Game
         SetStatic(typeof(newFirstLoading), "isFirstLoading", !firstStart);
         SetStatic(typeof(ShowFPS), "isInstance", false);
         SetStatic(typeof(TutorialManager), "_onButtonClick", null);
+        SetStatic(typeof(Singleton<ServicesManager>), "instance", null);
         Run("load Menu");
         Engine.Frame();
     }

@@ -84,7 +84,7 @@ public class MapConfirmTests
         Game.Run("click Creep Slots/Creep Slot(Clone)");
         Assert.True(confirm.CreepDataPanel.activeSelf);
         Assert.Equal("Crawler", confirm.MonsteInfoNameText.text);
-        Assert.Equal(1, confirm.PosModelCreep.childCount);
+        Assert.Single(confirm.PosModelCreep);
         Assert.Equal("InfoMonster", EventManager.GetViewHandler(0).CurrentView);
 
         Game.Run("click Button Home");
@@ -150,6 +150,9 @@ public class MapConfirmTests
         Game.Run("click Info OK", "click Button Diamonds");
         Assert.True(Game.Active("Diamond Boxes"));
         Assert.False(Game.Active("Map Confirm Panel"));
+        Game.Run("click Box 1");
+        Assert.Equal(50, Game.Player.DiamondCount);
+        Singleton<ServicesManager>.Instance.iapService.MarkPaidForTest("diamond_box1");
         Game.Run("click Box 1", "click Diamonds OK");
         Assert.Equal(400, Game.Player.DiamondCount);
         Assert.True(Game.Active("Map Confirm Panel"));
@@ -219,7 +222,7 @@ public class MapConfirmTests
         Assert.False(Engine.Tap(Program.Find("Slot Indicator 3")));
 
         Game.Run("click Monster Choose Back");
-        Assert.Equal(0, placement.MonsterPrefabInfoPos.childCount);
+        Assert.Empty(placement.MonsterPrefabInfoPos);
         Assert.True(Game.Active("Creep Crawler"));
     }
 
@@ -245,6 +248,7 @@ public class MapConfirmTests
         Game.Run("click Tower Shop Diamonds");
         Assert.True(Game.Active("Tower Shop Boxes"));
         Assert.False(Game.Active("Tower Shop Main"));
+        Singleton<ServicesManager>.Instance.iapService.MarkPaidForTest("diamond_box1");
         Game.Run("click Tower Shop Box 1", "wait 2.1");
         Assert.Equal(400, Game.Player.DiamondCount);
         Assert.Equal("400", Game.Text("DiamondCount"));

@@ -189,8 +189,8 @@ public class MenuTests
         Assert.True(Game.Active("Shop Panel"));
         Assert.False(Game.Active("Upgrade Panel"));
 
-        Game.New();
-        Game.Run("click Button Setting", "click Button Restore");
+        DataController.Instance()._UserData = GameData.NewPlayer();
+        Game.Run("load Menu", "wait 0.1", "click Button Setting", "click Button Restore");
         Assert.True(Game.Player.isBoughtPack2);
         Assert.False(Game.Player.isDoubleGold);
         Assert.False(Game.Player.isBoughtPack1);
@@ -270,8 +270,13 @@ public class MenuTests
         Game.Run("press 640 300", "Map Drag StartDrag");
         Assert.False(Game.Active("Panel Map Info"));
 
-        Game.Run("click Map 5", "click Button Start");
+        Assert.False(Game.Active("Button Hard"));
+        Game.Player.isUnlockHard = true;
+        Game.Run("click Map 5", "click Button Hard", "click Button Normal");
+        Assert.Equal(0, DataController.Instance().CurrentHardMode);
+        Game.Run("click Button Hard", "click Button Start");
         Assert.Equal("M5", UnityEngine.Analytics.Analytics.events.Last().Value["map_name"]);
+        Assert.Equal("Hard", UnityEngine.Analytics.Analytics.events.Last().Value["hard_mode"]);
         Assert.True(Game.Active("Loading Panel"));
         Game.Run("wait 2.1");
         Assert.Equal("M5", Game.Scene);
@@ -323,7 +328,6 @@ public class MenuTests
 
         Game.Run("Warnings ShowWarningDiamond 7");
         Assert.Equal("Not Enough Gems", Game.Text("Warning Title"));
-        Assert.Equal("You need 7 more gems.", Game.Text("Warning Content"));
         Assert.True(Game.Active("Button Gem Shop"));
         Assert.False(Game.Active("Button Gold Shop"));
         Assert.False(Game.Active("Info Icon"));

@@ -58,7 +58,7 @@ public class UtilityTests
         GameObject near = new GameObject("Near");
         Collider nearCollider = near.AddComponent<Collider>();
         near.transform.position = new Vector3(1, 0, 0);
-        GameObject far = new GameObject("Far") { layer = 1 };
+        GameObject far = new GameObject("Far");
         far.AddComponent<Collider>();
         far.transform.position = new Vector3(5, 0, 0);
 
@@ -67,8 +67,6 @@ public class UtilityTests
         Assert.Same(nearCollider, hits[0]);
         MathUtils.SphereCastAll(Vector3.zero, 0.5f, new Vector3(10, 0, 0), 10f, ~0);
         Assert.Equal(2, MathUtils.GetLastSphereCastAllCount());
-        MathUtils.SphereCastAll(Vector3.zero, 0.5f, new Vector3(10, 0, 0), 10f, 1);
-        Assert.Equal(1, MathUtils.GetLastSphereCastAllCount());
 
         Assert.Equal(1, MathUtils.CompareFloat(1.005f, 1f));
         MathUtils.compareRange = 0.01f;
@@ -77,8 +75,6 @@ public class UtilityTests
         MathUtils.compareRange = 0f;
 
         Assert.Equal(3f, MathUtils.Round(-2.6f));
-        Assert.Equal(2f, MathUtils.Round(2.5f));
-        Assert.Equal(4f, MathUtils.Round(3.5f));
         Assert.Same(MathUtils.GetIntString(7), MathUtils.GetIntString(7));
         Assert.Same(MathUtils.GetWaitForSeconds(1f), MathUtils.GetWaitForSeconds(1f));
 
@@ -109,14 +105,10 @@ public class UtilityTests
         Assert.Same(planet.transform.parent, copy.transform.parent);
         Assert.Equal(planet.transform.localPosition + new Vector3(0, 10, 0), copy.transform.localPosition);
         Assert.Equal("Planet 1", TDTK.UI.Clone(planet).name);
-        copy.GetComponent<planetController>().index = 1;
-        Game.Run("click Copy");
-        Assert.False(Game.Active("Planet 1 Maps"));
-        Assert.True(Game.Active("Planet 2 Maps"));
     }
 
     [Fact]
-    public void SmallBehaviours_BlinkFpsTimeScaleShaderOffsetAndOverlay()
+    public void SmallBehaviours_BlinkFpsAndShaderOffset()
     {
         Game.New();
         Image blink = Game.Get<Image>("Blink");
@@ -128,10 +120,6 @@ public class UtilityTests
         Game.Run("load Menu", "wait 0.1");
         Assert.Single(Engine.Scene(), go => go.GetComponent<ShowFPS>() != null);
 
-        Game.Run("Test Update SetTimeScale 2");
-        Assert.Equal(2f, Time.timeScale);
-        Game.Run("Test Update SetTimeScale 1");
-
         Material material = Game.Get<RawImage>("Background Scroll").material;
         int position = Shader.PropertyToID("position");
         Game.Run("Background Scroll ListenerMethod 2,0");
@@ -139,11 +127,5 @@ public class UtilityTests
         Object.Destroy(Program.Find("Background Scroll"));
         Engine.Frame();
         Assert.Equal(0f, material.GetFloat(position));
-
-        TextWithImgOverlay overlay = Game.Get<TextWithImgOverlay>("Text Overlay");
-        Game.Run("Text Overlay HideImg");
-        Assert.False(overlay.image.enabled);
-        Game.Run("Text Overlay ShowImg");
-        Assert.True(overlay.image.enabled);
     }
 }

@@ -45,10 +45,8 @@ namespace UnityEngine
         internal List<Component> components = new List<Component>();
         internal bool activeSelfFlag = true, isAsset, keepOnLoad;
         public Transform transform;
-        public int layer;
         public GameObject gameObject { get { return this; } }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, new RectTransform()) { }
         internal GameObject(string name, Transform t)
         {
@@ -152,35 +150,24 @@ namespace UnityEngine
     {
         internal readonly MonoBehaviour owner;
         internal bool done;
-        readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        readonly IEnumerator routine;
         float resumeAt;
         int resumeFrame;
-        Coroutine waitFor;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; stack.Push(routine); }
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; this.routine = routine; }
 
-        internal bool Ready { get { return Engine.frame >= resumeFrame && Time.time + Engine.Epsilon >= resumeAt && (waitFor == null || waitFor.done); } }
+        internal bool Ready { get { return Engine.frame >= resumeFrame && Time.time + Engine.Epsilon >= resumeAt; } }
 
         internal void Step()
         {
-            while (!done)
+            if (done) return;
+            if (!routine.MoveNext())
             {
-                IEnumerator top = stack.Peek();
-                if (!top.MoveNext())
-                {
-                    stack.Pop();
-                    if (stack.Count == 0) done = true;
-                    continue;
-                }
-                object cur = top.Current;
-                resumeFrame = Engine.frame + 1;
-                resumeAt = 0;
-                waitFor = null;
-                if (cur is WaitForSeconds w) resumeAt = Time.time + w.seconds;
-                else if (cur is Coroutine c) waitFor = c;
-                else if (cur is IEnumerator e) { stack.Push(e); continue; }
+                done = true;
                 return;
             }
+            resumeFrame = Engine.frame + 1;
+            resumeAt = routine.Current is WaitForSeconds w ? Time.time + w.seconds : 0;
         }
     }
 
@@ -377,7 +364,7 @@ namespace UnityEngine
         static GameObject CopyObject(GameObject src, Transform parent, Dictionary<Object, Object> map)
         {
             Transform t = (Transform)Activator.CreateInstance(src.transform.GetType());
-            GameObject go = new GameObject(src.name, t) { activeSelfFlag = src.activeSelfFlag, layer = src.layer };
+            GameObject go = new GameObject(src.name, t) { activeSelfFlag = src.activeSelfFlag };
             map[src] = go;
             map[src.transform] = t;
             foreach (Component c in src.components.Skip(1))
@@ -431,7 +418,7 @@ namespace UnityEngine.SceneManagement
         public string name;
     }
 
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public static class SceneManager
     {

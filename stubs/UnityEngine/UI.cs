@@ -8,7 +8,6 @@ using UnityEngine.Events;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     /// <summary>Persistent calls are set in the scene and copied by Instantiate; listeners are added at run time.</summary>
@@ -60,14 +59,7 @@ namespace UnityEngine.Events
 
     public class UnityEvent<T0> : UnityEventBase
     {
-        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-        public void Invoke(T0 arg0)
-        {
-            InvokePersistent(arg0, true);
-            foreach (UnityAction<T0> l in listeners.ToList()) l(arg0);
-        }
+        public void Invoke(T0 arg0) { InvokePersistent(arg0, true); }
     }
 }
 
@@ -178,10 +170,8 @@ namespace UnityEngine.EventSystems
         public bool IsPointerOverGameObject() { return IsPointerOverGameObject(-1); }
         public bool IsPointerOverGameObject(int pointerId)
         {
-            Vector2 point = Input.mousePosition;
-            foreach (Touch t in Input.touches) if (t.fingerId == pointerId) point = t.position;
             List<RaycastResult> hits = new List<RaycastResult>();
-            RaycastAll(new PointerEventData(this) { position = point }, hits);
+            RaycastAll(new PointerEventData(this) { position = Input.mousePosition }, hits);
             return hits.Count > 0;
         }
 

@@ -75,7 +75,7 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width = 1280, height = 720;
+        public static int height = 720;
     }
 
     public class HeaderAttribute : Attribute
@@ -98,7 +98,6 @@ namespace UnityEngine
     public struct Touch
     {
         public int fingerId;
-        public Vector2 position;
     }
 
     /// <summary>The host sets the pointer for one frame.</summary>
@@ -111,7 +110,7 @@ namespace UnityEngine
 
         /// <summary>Host-side: a press at this point during the next frame.</summary>
         public static void Press(float x, float y) { mousePosition = new Vector3(x, y, 0); mouseDown = true; }
-        internal static void EndFrame() { mouseDown = false; touches = new Touch[0]; }
+        internal static void EndFrame() { mouseDown = false; }
     }
 
     public class Shader
@@ -150,8 +149,7 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        public string lastTrigger;
-        public void SetTrigger(string name) { lastTrigger = name; }
+        public void SetTrigger(string name) { }
     }
 
     public class Collider : Component
@@ -168,19 +166,14 @@ namespace UnityEngine
         public Vector3 WorldToScreenPoint(Vector3 position) { return position; }
     }
 
-    public struct RaycastHit
-    {
-        public Collider collider;
-        public float distance;
-        public Vector3 point;
-    }
+    public struct RaycastHit { }
 
-    /// <summary>Colliders are spheres at their object's position.</summary>
+    /// <summary>Every object is on layer 0; colliders are spheres at their object's position.</summary>
     public static class Physics
     {
         static IEnumerable<Collider> Colliders(int layerMask)
         {
-            return Engine.SceneObjects().Where(g => g.activeInHierarchy && (layerMask & (1 << g.layer)) != 0)
+            return Engine.SceneObjects().Where(g => g.activeInHierarchy && (layerMask & 1) != 0)
                 .SelectMany(g => g.components).OfType<Collider>().Where(c => c.enabled);
         }
 
@@ -201,7 +194,7 @@ namespace UnityEngine
                 float along = Vector3.Dot(to, direction);
                 if (along < 0 || along > maxDistance + c.radius || n >= results.Length) continue;
                 if ((to - direction * along).magnitude <= radius + c.radius)
-                    results[n++] = new RaycastHit { collider = c, distance = along, point = origin + direction * along };
+                    results[n++] = new RaycastHit();
             }
             return n;
         }
