@@ -485,7 +485,6 @@ public static class Scenes
         Btn("Tower Shop Back", shopPanel, towerShop, "BackHome");
 
         placement.mapConfirmNewController = confirm;
-        placement.thisdata = GameData.Maps.MapsData[0];
         placement.transitMapConfirm = Add<TransitionalObject>("Placement Panel", canvas, false);
         Transform placementPanel = placement.transitMapConfirm.transform;
         placement.transitBorder = Add<TransitionGroup>("Placement Border", canvas, false);

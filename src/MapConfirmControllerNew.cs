@@ -120,10 +120,10 @@ public void Show(MapDataBlock data = null){
 
     transitConfirm.TriggerTransition();
     transitBorder.TriggerGroupTransition();
+    InitDataTowers();
     if(!isInit)
     {
     isInit = true;
-    InitDataTowers();
     InitDataShop();
     //jump to an empty slot if avaliable
     JumpToEmptySlot();
@@ -402,7 +402,7 @@ GoldPrice.text = "FREE";
 
 
 
-    if(_dataTowerCell[index].data._UnitTower.type == TDTK._TowerType.Standard){
+    if(_dataTowerCell[index].data._UnitTower.type == TDTK._TowerType.Standard || _dataTowerCell[index].data._UnitTower.type == TDTK._TowerType.GatlingTower || _dataTowerCell[index].data._UnitTower.type == TDTK._TowerType.ChannelingTower){
         int damageNow = (int)_dataTowerCell[index].data._UnitTower.GetDamageMaxWithLevel(towerLVIndex);
         int damageNext = (int)_dataTowerCell[index].data._UnitTower.GetDamageMaxWithLevel(towerLVIndex+1);
 
@@ -460,8 +460,8 @@ GoldPrice.text = "FREE";
     int costNow = _dataTowerCell[index].data._UnitTower.GetCostShop(towerLVIndex);
     int costNext = _dataTowerCell[index].data._UnitTower.GetCostShop(towerLVIndex+1);
         
-    int RangeNow = (int)_dataTowerCell[index].data._UnitTower.GetRange(towerLVIndex);
-    int RangeNext = (int)_dataTowerCell[index].data._UnitTower.GetRange(towerLVIndex+1);
+    float RangeNow = _dataTowerCell[index].data._UnitTower.GetRange(towerLVIndex);
+    float RangeNext = _dataTowerCell[index].data._UnitTower.GetRange(towerLVIndex+1);
 
     Costs[0].text = costNow.ToString();
     Costs[1].text = "<color=#00ff00ff>"+costNext.ToString()+"</color>";
@@ -733,7 +733,7 @@ Show3DCreepObject( CreepMapDataBlockData);
 }
 
 void setColorRank(Text text,CreepMapDataBlock.RankType type){
-if (type == CreepMapDataBlock.RankType.Normal)
+if (type == CreepMapDataBlock.RankType.Normal || type == CreepMapDataBlock.RankType.Infantry)
 {
 text.text = "<color=#c0c0c0ff>"+type.ToString()+"</color>";
 }else if(type == CreepMapDataBlock.RankType.Elite){
@@ -1063,6 +1063,11 @@ int towerLVIndex = -1;
     if(dataController._UserData.DiamondCount > lifetimePrice)
     {
     dataController._UserData.DiamondCount -= lifetimePrice;
+    if (towerLVIndex == -1)
+    {
+    dataController.UnlockNewTower(currentChoosePrefabID);
+    towerLVIndex = dataController._UserData.TowerUnlocked.Count - 1;
+    }
     dataController._UserData.TowerUnlocked[towerLVIndex].isBoughtFullLevel = true;
     }else
     {

@@ -39,13 +39,11 @@ public class MapConfirmControllerNew2 : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Passing null keeps the last shown map data, so thisdata must already be set on the first
-    /// call.
+    /// Passing null shows the current map.
     /// </summary>
     public void Show(MapDataBlock data = null)
     {
-        if (data != null)
-            thisdata = data;
+        thisdata = data != null ? data : DataController.GetCurrentMapData();
 
         transitMapConfirm.TriggerTransition();
         transitBorder.TriggerGroupTransition();
@@ -72,6 +70,17 @@ public class MapConfirmControllerNew2 : MonoBehaviour {
     /// </summary>
     void ShowTower()
     {
+        // A tower whose slot no longer holds it in the saved progress, e.g. unselected on the
+        // confirm screen, is cleared first.
+        for (int i = 0; i < ListIndicatorTower.Count; i++)
+        {
+            TowerUIClick built = ListIndicatorTower[i].CurrentTowerScript;
+            if (built != null && !DataController.Instance()._UserData.TowerUnlocked.Exists(t => t.IDPrefab == built.PrefabID && t.SlotNumber == i))
+            {
+                Destroy(built.gameObject);
+                ListIndicatorTower[i].CurrentTowerScript = null;
+            }
+        }
         for (int i = 0; i < DataController.Instance()._UserData.TowerUnlocked.Count; i++)
         {
             TowerData tower = DataController.Instance()._UserData.TowerUnlocked[i];

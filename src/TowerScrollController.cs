@@ -151,9 +151,9 @@ public class TowerScrollController : MonoBehaviour, IEnhancedScrollerDelegate
 
         NameTower.text = _data[index].data.NameInGame + " lv" + (lvTower + 1).ToString();
 
-        // Type value 0 shows damage plus an area column. The tower-type branches below then
-        // replace the area column.
-        if ((int)_data[index].data._UnitTower.type == 0)
+        // Type value 0, Gatling and channeling towers show damage plus an area column. The
+        // tower-type branches below then replace the area column.
+        if ((int)_data[index].data._UnitTower.type == 0 || _data[index].data._UnitTower.type == TDTK._TowerType.GatlingTower || _data[index].data._UnitTower.type == TDTK._TowerType.ChannelingTower)
         {
             int dameCurrent = (int)_data[index].data._UnitTower.GetDamageMaxWithLevel(lvTower);
             int dameMax = (int)_data[index].data._UnitTower.GetDamageMaxWithLevel(lvTower + 1);
@@ -178,10 +178,8 @@ public class TowerScrollController : MonoBehaviour, IEnhancedScrollerDelegate
             }
             else if (_data[index].data._TowerType == TowerMapData.TowerType.RailGun)
             {
-                areaCurrent = (int)_data[index].data._UnitTower.GetRange(lvTower);
-                areaMax = (int)_data[index].data._UnitTower.GetRange(lvTower + 1);
-                Areas[0].text = areaCurrent.ToString();
-                Areas[1].text = "<color=#00ff00ff>" + areaMax.ToString() + "</color>";
+                Areas[0].text = _data[index].data._UnitTower.GetRange(lvTower).ToString();
+                Areas[1].text = "<color=#00ff00ff>" + _data[index].data._UnitTower.GetRange(lvTower + 1).ToString() + "</color>";
 
             }
             else if (_data[index].data._TowerType == TowerMapData.TowerType.Stun)
@@ -233,9 +231,8 @@ public class TowerScrollController : MonoBehaviour, IEnhancedScrollerDelegate
         // Cost and range are filled for every tower type, after the type-specific branches.
         int priceCurrent = _data[index].data._UnitTower.GetCostShop(lvTower);
         int priceMax = _data[index].data._UnitTower.GetCostShop(lvTower + 1);
-        // The int cast truncates: a range of 12.9 shows as 12.
-        int rangeCurrent = (int)_data[index].data._UnitTower.GetRange(lvTower);
-            int rangeMax = (int)_data[index].data._UnitTower.GetRange(lvTower + 1);
+        float rangeCurrent = _data[index].data._UnitTower.GetRange(lvTower);
+            float rangeMax = _data[index].data._UnitTower.GetRange(lvTower + 1);
 
         Costs[0].text = priceCurrent.ToString();
         Costs[1].text = "<color=#00ff00ff>" + priceMax.ToString() + "</color>";

@@ -53,8 +53,7 @@ public class TutCreepInfo : MonoBehaviour
 
     private void setColorRank(TMPro.TextMeshProUGUI text, CreepMapDataBlock.RankType type)
     {
-        // Ranks other than Infantry and Elite leave the previous text unchanged.
-        if(type==CreepMapDataBlock.RankType.Infantry)
+        if(type==CreepMapDataBlock.RankType.Infantry || type==CreepMapDataBlock.RankType.Normal)
         {
 			text.text = "<color=#c0c0c0ff>"+type.ToString()+"</color>";
         }

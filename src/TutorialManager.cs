@@ -401,14 +401,13 @@ public class TutorialManager : MonoBehaviour
 
     /// <summary>
     /// mapID is converted to the 1-based map number that OnViewMapConfirm compares against, so
-    /// mapID 2 arrives as 3. The callback is cleared after one call, so each confirm consumes it.
+    /// mapID 2 arrives as 3. The callback is cleared once its map is confirmed.
     /// </summary>
     public static void OnMapConfirm(int mapID)
     {
         if (_onViewMapConfirm != null)
         {
             _onViewMapConfirm(mapID + 1);
-            _onViewMapConfirm = null;
         }
     }
 
@@ -1653,6 +1652,7 @@ public class TutorialManager : MonoBehaviour
         if (requireMapId == mapNumber)
         {
             SaveCurrentTutStep(curStep);
+            _onViewMapConfirm = null;
         }
     }
 

@@ -94,12 +94,11 @@ public class UnityAnalyticController
 		Dictionary<string, int> towerCount,
         Dictionary<string, int> towerLevelMax)
     {
-        // Both dictionaries must be non-null; Max also throws on an empty towerLevelMax, so a map
-        // ended with no towers recorded fails here.
+        // Both dictionaries must be non-null; a map ended with no towers recorded reports level 0.
         int countTowerBuilded = towerCount.Sum(x => x.Value);
         // Only the single highest level across all tower types is reported, e.g. levels {A:2, B:4}
         // give 4.
-        int maxLevelTower = towerLevelMax.Max(x => x.Value);
+        int maxLevelTower = towerLevelMax.Select(x => x.Value).DefaultIfEmpty(0).Max();
         var dictData = new Dictionary<string, object>() {
             { "map_index", "map_id_" + mapIndex },
             { "map_name", mapName},

@@ -70,21 +70,12 @@ public class newFirstLoading : MonoBehaviour
 
     public void DoneLoading()
     {
-        // Once the tutorial is at None, the panel is hidden only when no TutorialManager is found
-        // below.
-        if (TutorialManager.GetCurrentTutStep() != TutorialManager.TutStep.None)
-        {
-            Hide();
-        }
+        Hide();
 
         TutorialManager tutData = FindObjectOfType<TutorialManager>();
         if (tutData != null)
         {
             tutData.Init();
-        }
-        else
-        {
-            Hide();
         }
     }
 }

@@ -55,10 +55,11 @@ public class newMapInfo : MonoBehaviour
     }
 
     /// <summary>
-    /// Last map built into the panel. InitData rebuilds only when the current map differs by
-    /// reference.
+    /// Last map and hard mode built into the panel. InitData rebuilds only when the current map
+    /// differs by reference or the hard mode changed.
     /// </summary>
     private MapDataBlock currentMapdata;
+    private int currentHardMode;
 
     public void BackButtonClick()
     {
@@ -92,12 +93,12 @@ public class newMapInfo : MonoBehaviour
 
     void InitData()
     {
-        // Same map as last time keeps the texts, mode images and creep list, so a change of hard
-        // mode alone does not redraw the mode slots.
-        if (currentMapdata == DataController.GetCurrentMapData())
+        // Same map and hard mode as last time keeps the texts, mode images and creep list.
+        if (currentMapdata == DataController.GetCurrentMapData() && currentHardMode == DataController.Instance().CurrentHardMode)
             return;
 
         currentMapdata = DataController.GetCurrentMapData();
+        currentHardMode = DataController.Instance().CurrentHardMode;
 
         InfoText.text = currentMapdata.InfoText;
         MapNameText.text = currentMapdata.Name;

@@ -273,8 +273,8 @@ public class newShop : MonoBehaviour
 		SoundManager.Instance.PlayNormalClick();
 
         Hide();
-        newUpgrade.instance.isGoFromShop = true;
         newUpgrade.instance.Show();
+        newUpgrade.instance.isGoFromShop = true;
         RailGunButton.ButtonClick();
 	}
 

@@ -591,12 +591,14 @@ public class newUpgrade : MonoBehaviour
                 // Slow and support values are fractions, shown as percentages. Example: 0.25 shows
                 // as 25%.
                 _dps = UnitData.GetSlowEffect(i) * 100.0f;
+                _dps = ((int)(_dps * 100)) / 100f;
 
                 InstanObject.GetComponent<newLevelButtonDetail>().SetData2DPS(_dps, _range, _cost, 1);
             }
             else if (Towerdata._UnitTower.type == _TowerType.Support)
             {
                 _dps = UnitData.GetBuffDamge(i) * 100.0f;
+                _dps = ((int)(_dps * 100)) / 100f;
                 InstanObject.GetComponent<newLevelButtonDetail>().SetData2DPS(_dps, _range, _cost, 2);
             }
             else if (Towerdata._UnitTower.type == _TowerType.ChannelingTower)

@@ -80,12 +80,19 @@ public class MapConfirmTests
         Assert.Equal("Mortar lv1", confirm.NameTower.text);
         Assert.Equal("5/12", confirm.textIndex.text);
         Assert.Equal("SELECT", confirm.SelectStatus.text);
+        Game.Run("click Towers Left", "click Towers Left", "click Towers Left");
+        Assert.Equal("N/A", confirm.Damages[0].text);
+        Game.Run("click Towers Left");
+        Assert.Equal("10", confirm.Damages[0].text);
+        Assert.Equal("<color=#00ff00ff>4.5</color>", confirm.Ranges[1].text);
 
         Game.Run("click Creep Slots/Creep Slot(Clone)");
         Assert.True(confirm.CreepDataPanel.activeSelf);
         Assert.Equal("Crawler", confirm.MonsteInfoNameText.text);
         Assert.Single(confirm.PosModelCreep);
         Assert.Equal("InfoMonster", EventManager.GetViewHandler(0).CurrentView);
+        Game.Run("click Creep Slots/Creep Slot(Clone)#2");
+        Assert.Equal("<color=#c0c0c0ff>Infantry</color>", confirm.MonsteInfoText[0].text);
 
         Game.Run("click Button Home");
         Assert.False(Game.Active("Map Confirm Panel"));
@@ -156,16 +163,24 @@ public class MapConfirmTests
         Game.Run("click Box 1", "click Diamonds OK");
         Assert.Equal(400, Game.Player.DiamondCount);
         Assert.True(Game.Active("Map Confirm Panel"));
+
+        Game.Player.DiamondCount = 10000;
+        Game.Run("click Towers Right", "click Button Lifetime");
+        Assert.True(Record(4).isBoughtFullLevel);
+        Assert.Equal(1, Game.Player.DiamondCount);
     }
 
     [Fact]
-    public void Placement_ShowsCreepsSlotsAndSavedTower_SlotChoiceBuildsThere()
+    public void Placement_ShowsTheChosenMapsCreepsSlotsAndSavedTower_SlotChoiceBuildsThere_BackUnselectAndPlay()
     {
         Game.New();
-        MapConfirmControllerNew2 placement = OpenPlacement();
-        Assert.True(Game.Active("Creep Crawler"));
-        Assert.True(Game.Active("Creep Drone"));
-        Assert.False(Game.Active("Creep Rock"));
+        Game.Player.MapUnlocked.AddRange(new[] { new MapData(), new MapData() });
+        Game.Run("load Menu", "wait 0.1", "click Button Maps", "drag Map Scroller -200", "click Map Scroller/Cell 3", "click Map Scroller/Cell 3", "wait 0.5");
+        Game.Run("click Button Placement", "wait 1.1");
+        MapConfirmControllerNew2 placement = Game.Get<MapConfirmControllerNew2>("Placement");
+        Assert.True(Game.Active("Creep Rock"));
+        Assert.True(Game.Active("Creep uBolt"));
+        Assert.False(Game.Active("Creep Crawler"));
         Assert.True(Game.Active("Slot Indicator 4"));
         Assert.False(Game.Active("Slot Indicator 5"));
         TowerUIClick gatling = placement.ListIndicatorTower[0].CurrentTowerScript;
@@ -181,6 +196,14 @@ public class MapConfirmTests
         Assert.True(placement.ListIndicatorTower[1].CurrentTowerScript.ani.enabled);
         Assert.Equal(1, Record(2).SlotNumber);
         Assert.True(gatling.gameObject.activeSelf);
+
+        Game.Run("wait 1.1", "click Placement Back");
+        MapConfirmControllerNew confirm = Game.Get<MapConfirmControllerNew>("Map Confirm");
+        Assert.Equal(2, confirm.ListSlotCell[1].prefabID);
+        Game.Run("click Slot 2", "click Button Select", "click Button Placement");
+        Assert.True(placement.ListIndicatorTower[1].CurrentTowerScript == null);
+        Game.Run("click Placement Play", "wait 2.7");
+        Assert.Equal("M3", Game.Scene);
     }
 
     [Fact]
@@ -244,6 +267,12 @@ public class MapConfirmTests
         Assert.Equal("Slowing Effect", shop.AreaEffectText.text);
         Assert.Equal("30%", shop.Areas[0].text);
         Assert.Equal("N/A", shop.Damages[0].text);
+        Assert.Equal("3.5", shop.Ranges[0].text);
+        Game.Run("click Shop Towers Left");
+        Assert.Equal("10", shop.Damages[0].text);
+        Game.Run("drag Shop Tower Scroller -2400");
+        Assert.Equal("Rail Gun lv1", shop.NameTower.text);
+        Assert.Equal("<color=#00ff00ff>10.5</color>", shop.Areas[1].text);
 
         Game.Run("click Tower Shop Diamonds");
         Assert.True(Game.Active("Tower Shop Boxes"));

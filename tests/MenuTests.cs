@@ -160,7 +160,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void ShopWithMoney_UnpaidGrantsNothing_PaidPackGrantsOnce_RestoreGrantsWhatWasBought_LegendaryOpensRailGun()
+    public void ShopWithMoney_UnpaidGrantsNothing_PaidPackGrantsOnce_RestoreGrantsWhatWasBought()
     {
         Game.New();
         newShop shop = newShop.instance;
@@ -182,13 +182,6 @@ public class MenuTests
         Game.Run("Shop PackButtonClick 1");
         Assert.Equal(16000, Game.Player.GoldCount);
 
-        Game.Run("click Button Legendary");
-        Assert.True(Game.Active("Scroll View Detail"));
-        Assert.Equal("Rail Gun", newUpgrade.instance.TowerNameText.text);
-        Game.Run("click Button Close");
-        Assert.True(Game.Active("Shop Panel"));
-        Assert.False(Game.Active("Upgrade Panel"));
-
         DataController.Instance()._UserData = GameData.NewPlayer();
         Game.Run("load Menu", "wait 0.1", "click Button Setting", "click Button Restore");
         Assert.True(Game.Player.isBoughtPack2);
@@ -197,7 +190,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void Upgrade_CardsAndLevels_BuyRefreshes_LockedAndShortfallWarn_RowsFlip_BackSteps()
+    public void Upgrade_CardsAndLevels_BuyRefreshes_LockedAndShortfallWarn_RowsFlip_BackSteps_LegendaryFromTheShop()
     {
         Game.New();
         Game.Run("click Button Upgrade");
@@ -230,9 +223,18 @@ public class MenuTests
         Game.Run("click Button Close");
         Assert.True(Game.Active("Tower Cards"));
         Assert.False(Game.Active("Scroll View Detail"));
-        Game.Run("click Button Close");
+        Game.Run("click Warden", "click Scroll View Detail/Level Button(Clone)/Level Info");
+        Assert.Equal("30%", Levels()[0].infoTexts[0].text);
+        Game.Run("click Button Close", "click Button Close");
         Assert.False(Game.Active("Upgrade Panel"));
         Assert.Equal(DataController.MenuScene.mapSelect, DataController.Instance().CurrentMenuScene);
+
+        Game.Run("click Button Upgrade", "click Gatling", "click Scroll View Detail/Level Button(Clone)#3/Status Button", "click Button Gold Shop", "click Button Legendary");
+        Assert.True(Game.Active("Scroll View Detail"));
+        Assert.Equal("Rail Gun", newUpgrade.instance.TowerNameText.text);
+        Game.Run("click Button Close");
+        Assert.True(Game.Active("Shop Panel"));
+        Assert.False(Game.Active("Upgrade Panel"));
     }
 
     [Fact]
@@ -317,6 +319,11 @@ public class MenuTests
         Assert.False(Game.Active("Map Info Panel"));
         Assert.True(Game.Active("Panel Map Info"));
         Assert.True(Game.Active("Gold Tab"));
+
+        Assert.Same(info.PlayModeSprites[0], info.PlayModeImages[0].sprite);
+        Game.Player.isUnlockHard = true;
+        Game.Run("click Map 2", "click Button Hard", "click Button Info");
+        Assert.Same(info.PlayModeSprites[1], info.PlayModeImages[0].sprite);
     }
 
     [Fact]
@@ -358,7 +365,7 @@ public class MenuTests
         Game.Run("click Splash", "wait 0.1");
         Assert.Equal("M1", Game.Scene);
 
-        Game.New(tutStep: 1);
+        Game.New();
         Assert.False(Game.Active("Splash"));
         Game.Run("Loading LoadNewScene M2");
         Assert.True(Game.Active("Loading Panel"));

@@ -67,6 +67,8 @@ public class TutorialTests
         Game.New();
         Game.Run("load M1", "wait 1.2", "press 10 10");
         Assert.True(Game.Active("Tut Tooltip"));
+        Game.Run("Tut Creep Info ShowCreepInfo Drone", "Tut Creep Info ShowCreepInfo Crawler");
+        Assert.Equal("<color=#c0c0c0ff>Normal</color>", Game.Text("MonsteInfoText[0]"));
         Game.Run("call TutorialManager.OnRestartLevel");
         Assert.False(Game.Active("Tut Tooltip"));
         Game.Run("wait 1.2");
@@ -119,12 +121,10 @@ public class TutorialTests
         Game.New(tutStep: (int)TutorialManager.TutStep.M3);
         Game.Run("click Map 2");
         Assert.Equal((int)TutorialManager.TutStep.M3, Step);
-
-        Game.New(tutStep: (int)TutorialManager.TutStep.M3);
         Game.Run("click Map 3");
         Assert.Equal((int)TutorialManager.TutStep.M4, Step);
 
-        Game.Run("load Menu", "wait 0.1", "click Map 4");
+        Game.Run("load Menu", "wait 0.1", "click Map 3", "click Map 4");
         Assert.Equal((int)TutorialManager.TutStep.None, Step);
         Assert.Equal("You got some free items! Remember to use them in emergent situations.", Game.Text("textContent"));
     }

@@ -36,10 +36,11 @@ public class UtilityTests
         UnityAnalyticController.LogMapEnd(1, "M2", "win", 3, 120f, 500, 900,
             new Dictionary<string, int> { { "Gatling", 3 }, { "Cannon", 2 } },
             new Dictionary<string, int> { { "Gatling", 2 }, { "Cannon", 4 } });
+        UnityAnalyticController.LogMapEnd(1, "M2", "lose", 20, 10f, 500, 0, new Dictionary<string, int>(), new Dictionary<string, int>());
         UnityAnalyticController.LogUseSkill("Nuke", "M2", 33f);
         UnityAnalyticController.LogTowerUnlock("Tesla", 1, "M2", 800f);
 
-        Assert.Equal(new[] { "map_begin", "map_begin", "map_end", "use_skill", "tower_unlock" }, Analytics.events.Select(e => e.Key));
+        Assert.Equal(new[] { "map_begin", "map_begin", "map_end", "map_end", "use_skill", "tower_unlock" }, Analytics.events.Select(e => e.Key));
         Assert.Equal("Bonus", Analytics.events[0].Value["type_mode"]);
         Assert.Equal("Heroic", Analytics.events[0].Value["hard_mode"]);
         Assert.Equal("map_id_2", Analytics.events[0].Value["map_index"]);
@@ -47,8 +48,9 @@ public class UtilityTests
         Assert.Equal("Unknown", Analytics.events[1].Value["hard_mode"]);
         Assert.Equal(5, Analytics.events[2].Value["tower_built"]);
         Assert.Equal(4, Analytics.events[2].Value["tower_max_level"]);
-        Assert.Equal("Nuke", Analytics.events[3].Value["skill_name"]);
-        Assert.Equal(1, Analytics.events[4].Value["level_unlock"]);
+        Assert.Equal(0, Analytics.events[3].Value["tower_max_level"]);
+        Assert.Equal("Nuke", Analytics.events[4].Value["skill_name"]);
+        Assert.Equal(1, Analytics.events[5].Value["level_unlock"]);
     }
 
     [Fact]
