@@ -160,7 +160,6 @@ namespace UnityEngine
 
         internal void Step()
         {
-            if (done) return;
             if (!routine.MoveNext())
             {
                 done = true;
