@@ -2,12 +2,12 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// A tower hologram that fades in and out.
+/// A tower hologram, shown at once and hidden after a delay.
 /// </summary>
 public class HoloController : MonoBehaviour
 {
     /// <summary>
-    /// Shows the hologram at once; it has faded in after the delay and time.
+    /// Shows the hologram at once.
     /// </summary>
     public void ShowHolo(float delay, float time)
     {
@@ -16,7 +16,7 @@ public class HoloController : MonoBehaviour
     }
 
     /// <summary>
-    /// Fades the hologram out after the delay, then hides it.
+    /// Hides the hologram after delay + time.
     /// </summary>
     public void HideHolo(float delay, float time)
     {
