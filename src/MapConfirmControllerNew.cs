@@ -490,7 +490,7 @@ void ShowModel3D(int index,float delay ,float time){
     Invoke("setCanClickNext",delay + time);
 }
 void HideModel3D(int index,float delay ,float time){
-    if (index > listModel.Count || index < 0)
+    if (index >= listModel.Count || index < 0)
     {
     return;
     }
@@ -638,8 +638,7 @@ HideHardTut();
             if(_dataTowerCell[i].data._UnitTower.prefabID == emptyPrefabID)
             {
                 towerScroller.JumpToDataIndex(i);
-                currentCenterIndex = i;
-                showDataOnIndex(currentCenterIndex);
+                showDataOnIndex(i);
             }
         }
 

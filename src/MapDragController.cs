@@ -61,9 +61,12 @@ public class MapDragController : MonoBehaviour
         foreach (Touch touch in Input.touches)
         {
             int tID = touch.fingerId;
-            // Touches are checked after the mouse, so when both happen in one frame the last touch
-            // decides the flag. Each touch overwrites it, so a touch off the UI clears an earlier
-            // one on it.
+            // Like the mouse, only a new touch changes the flag. Touches are checked after the
+            // mouse, so when both begin in one frame the last touch decides the flag.
+            if (touch.phase != TouchPhase.Began)
+            {
+                continue;
+            }
             if (EventSystem.current.IsPointerOverGameObject(tID))
             {
                 isClickUI = true;

@@ -47,6 +47,8 @@ public class TowerCellView : EnhancedScrollerCellView
     }
     public void SetUnlock() {
         NewObject.SetActive(false);
+        LockObject.SetActive(false);
+        _isUnlock = true;
     }
     public void SetScrollRect(RectTransform rect)
     {

@@ -69,6 +69,7 @@ public class TutTooltip : MonoBehaviour
 
     public void ShowContent(string content)
     {
+        ClearTempImageObject();
         // Set infomation
         imgContent.gameObject.SetActive(false);
         textContent.text = content;
@@ -76,6 +77,7 @@ public class TutTooltip : MonoBehaviour
 
     public void ShowContent(string content, Texture2D sprite)
     {
+        ClearTempImageObject();
         imgContent.gameObject.SetActive(true);
         // Set infomation
         textContent.text = content;
@@ -88,10 +90,11 @@ public class TutTooltip : MonoBehaviour
 
     /// <summary>
     /// Takes ownership of imageObj: it is placed first in the layout and destroyed when the tooltip
-    /// closes.
+    /// closes or shows other content.
     /// </summary>
     public void ShowContent(string content, GameObject imageObj)
     {
+        ClearTempImageObject();
         imgContent.gameObject.SetActive(false);
 
         imageObj.transform.SetParent(layoutGroup.transform);

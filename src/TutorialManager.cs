@@ -354,6 +354,7 @@ public class TutorialManager : MonoBehaviour
     /// </summary>
     void OnDestroy()
     {
+        _onButtonClick = null;
         _onViewMapSelect = null;
         _onViewMapConfirm = null;
         _onStartDrag = null;

@@ -18,7 +18,7 @@ public class newLoading : MonoBehaviour
         instance = this;
     }
 
-    Coroutine routine;
+    Tweener routine;
 
     void Start()
     {
@@ -35,15 +35,16 @@ public class newLoading : MonoBehaviour
 
         if (routine != null)
         {
-            StopCoroutine(routine);
+            routine.Kill();
             routine = null;
         }
 
         LoadingBar.fillAmount = 0;
 
         // Tweens the bar from 0 to 1 over 2 seconds with InQuint, so it barely moves at first and
-        // fills mostly near the end. The scene loads only when the tween completes.
-        DOTween.To(() => LoadingBar.fillAmount, x => LoadingBar.fillAmount = x, 1, 2).SetEase(Ease.InQuint).OnComplete(() =>
+        // fills mostly near the end. The scene loads only when the tween completes; a new call
+        // kills the earlier tween.
+        routine = DOTween.To(() => LoadingBar.fillAmount, x => LoadingBar.fillAmount = x, 1, 2).SetEase(Ease.InQuint).OnComplete(() =>
         {
             Debug.Log("Done");
             SceneManager.LoadScene(newScene);

@@ -20,6 +20,7 @@ namespace DG.Tweening
 
         public Tweener SetEase(Ease e) { ease = e; return this; }
         public Tweener OnComplete(TweenCallback action) { onComplete = action; return this; }
+        public void Kill() { DOTween.running.Remove(this); }
 
         /// <summary>Returns true when the tween has finished.</summary>
         internal bool Advance(float dt)

@@ -79,6 +79,7 @@ public class MapConfirmTests
         Assert.False(confirm.ListSlotCell[4]._isUnlock);
         Assert.Equal("Mortar lv1", confirm.NameTower.text);
         Assert.Equal("5/12", confirm.textIndex.text);
+        Assert.Equal("Mortar Icon", Game.Get<TowerCellView>("Tower Scroller/Cell 4").image.sprite.texture.name);
         Assert.Equal("SELECT", confirm.SelectStatus.text);
         Game.Run("click Towers Left", "click Towers Left", "click Towers Left");
         Assert.Equal("N/A", confirm.Damages[0].text);

@@ -41,6 +41,15 @@ public class TutorialTests
     }
 
     [Fact]
+    public void MapTutorial_NextHintReplacesTheButtonOfAnUnbuiltTower()
+    {
+        Game.New();
+        Game.Run("load M1", "wait 1.2", "press 10 10", "call TDTK.TDTK.NewWave 4");
+        TutTooltip tooltip = Game.Get<TutTooltip>("Tut Tooltip");
+        Assert.Equal(new[] { "Build Warden(Clone)", "Image" }, tooltip.layoutGroup.transform.Cast<Transform>().Select(t => t.name));
+    }
+
+    [Fact]
     public void MapTutorial_WinRewardUnlocksTeslaAndHoldsTheGameOverWindow()
     {
         Game.New();

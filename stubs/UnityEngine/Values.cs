@@ -95,9 +95,12 @@ namespace UnityEngine
         public static void DeleteAll() { prefs.Clear(); }
     }
 
+    public enum TouchPhase { Began }
+
     public struct Touch
     {
         public int fingerId;
+        public TouchPhase phase;
     }
 
     /// <summary>The host sets the pointer for one frame.</summary>
