@@ -56,8 +56,8 @@ public TransitionalObject transitSelectButton;
 public GameObject PanelUnlock;
 public Text SelectStatus;
 string fillTutText = "Select Tower to fill the empty slot";
-string UnlockText1 = "UNLOCK LEVEL";
-string UnlockText2 = "UNLOCK";
+string UnlockLevelText = "UNLOCK LEVEL";
+string UnlockText = "UNLOCK";
 
 List<HoloController> listModel = new List<HoloController>();
 Vector3 scaleHoloObject = new Vector3(10f, 10f, 10f);
@@ -167,8 +167,8 @@ int currentChoosePrefabID = -1;
 int currentSlotIndex = -1;
 int currentCenterIndex = -1;
 
-string selectText1 = "UNSELECT";
-string selectText2 ="SELECT";
+string unselectText = "UNSELECT";
+string selectText ="SELECT";
 void JumpToEmptySlot(){
 int emptyIndex = getEmptySlot();
     if (emptyIndex != -1)
@@ -375,10 +375,10 @@ if (currentUnlock)
 
 
 SelectButton.gameObject.SetActive(true);
-UnlockButtonText.text = UnlockText1;
+UnlockButtonText.text = UnlockLevelText;
 }else{
 SelectButton.gameObject.SetActive(false);
-UnlockButtonText.text = UnlockText2;
+UnlockButtonText.text = UnlockText;
 EventManager.GetViewHandler(0).ShopTowerLock(index+1);
 }
 
@@ -699,12 +699,12 @@ bool isSelected = false;
 
 void SelectTower(){
 isSelected = true;
-SelectStatus.text = selectText1;
+SelectStatus.text = unselectText;
 transitSelectButton.Stop();
 }
 void UnSelectTower(){
 isSelected = false;
-SelectStatus.text = selectText2;
+SelectStatus.text = selectText;
 transitSelectButton.TriggerTransition();
 }
 
@@ -946,12 +946,12 @@ FindObjectOfType<MapScrollController>().Show();
 public void BuyUnlockButtonClick(){
 if (currentUnlock)
 {
-    int towerLVIndex = -1;
+    int unlockedIndex = -1;
     for (int j = 0; j < dataController._UserData.TowerUnlocked.Count; j++)
     {
         if(dataController._UserData.TowerUnlocked[j].IDPrefab == currentChoosePrefabID)
         {
-        towerLVIndex = j;
+        unlockedIndex = j;
         break;
         }
     }
@@ -966,14 +966,14 @@ if (currentUnlock)
         }
     }
 
-    if(dataController._UserData.TowerUnlocked[towerLVIndex].UnlockLevel < dataController.MapsFixedDataBlock.TowersData[towerIndex]._UnitTower.stats.Count-1)
+    if(dataController._UserData.TowerUnlocked[unlockedIndex].UnlockLevel < dataController.MapsFixedDataBlock.TowersData[towerIndex]._UnitTower.stats.Count-1)
     {
 
-        int price = dataController.MapsFixedDataBlock.TowersData[towerIndex].PriceList[dataController._UserData.TowerUnlocked[towerLVIndex].UnlockLevel +1];
+        int price = dataController.MapsFixedDataBlock.TowersData[towerIndex].PriceList[dataController._UserData.TowerUnlocked[unlockedIndex].UnlockLevel +1];
         if(dataController._UserData.GoldCount >= price)
         {
         dataController._UserData.GoldCount -= price;
-        dataController._UserData.TowerUnlocked[towerLVIndex].UnlockLevel ++;
+        dataController._UserData.TowerUnlocked[unlockedIndex].UnlockLevel ++;
         
         showDataOnIndex(currentCenterIndex);
 
@@ -983,8 +983,8 @@ if (currentUnlock)
 
         
 
-        FbTracking.Instance().LogUnlockTowerEvent(dataController.MapsFixedDataBlock.TowersData[towerIndex].NameInGame,dataController._UserData.TowerUnlocked[towerLVIndex].UnlockLevel,dataController.CurrentMapName,dataController._UserData.GoldCount);
-        UnityAnalyticController.LogTowerUnlock(dataController.MapsFixedDataBlock.TowersData[towerIndex].NameInGame,dataController._UserData.TowerUnlocked[towerLVIndex].UnlockLevel,dataController.CurrentMapName,dataController._UserData.GoldCount);
+        FbTracking.Instance().LogUnlockTowerEvent(dataController.MapsFixedDataBlock.TowersData[towerIndex].NameInGame,dataController._UserData.TowerUnlocked[unlockedIndex].UnlockLevel,dataController.CurrentMapName,dataController._UserData.GoldCount);
+        UnityAnalyticController.LogTowerUnlock(dataController.MapsFixedDataBlock.TowersData[towerIndex].NameInGame,dataController._UserData.TowerUnlocked[unlockedIndex].UnlockLevel,dataController.CurrentMapName,dataController._UserData.GoldCount);
         }else
         {
             Debug.Log("Ko Du tien");
@@ -1037,12 +1037,12 @@ ShowModel3D(currentCenterIndex,.55f,.5f);
 string notEnoughGold = "Not Enough Gold to unlock this Tower";
 public void BuyUnlockAllButtonClick(){
 Debug.Log(currentChoosePrefabID);
-int towerLVIndex = -1;
+int unlockedIndex = -1;
     for (int j = 0; j < dataController._UserData.TowerUnlocked.Count; j++)
     {
         if(dataController._UserData.TowerUnlocked[j].IDPrefab == currentChoosePrefabID)
         {
-        towerLVIndex = j;
+        unlockedIndex = j;
         break;
         }
     }
@@ -1062,12 +1062,12 @@ int towerLVIndex = -1;
     if(dataController._UserData.DiamondCount > lifetimePrice)
     {
     dataController._UserData.DiamondCount -= lifetimePrice;
-    if (towerLVIndex == -1)
+    if (unlockedIndex == -1)
     {
     dataController.UnlockNewTower(currentChoosePrefabID);
-    towerLVIndex = dataController._UserData.TowerUnlocked.Count - 1;
+    unlockedIndex = dataController._UserData.TowerUnlocked.Count - 1;
     }
-    dataController._UserData.TowerUnlocked[towerLVIndex].isBoughtFullLevel = true;
+    dataController._UserData.TowerUnlocked[unlockedIndex].isBoughtFullLevel = true;
     }else
     {
         transitInfo.TriggerGroupTransition();

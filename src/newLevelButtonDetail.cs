@@ -159,10 +159,10 @@ public class newLevelButtonDetail : MonoBehaviour
             }
             else
             {
-                int remainGem = Mathf.Abs(cost);
-                if (DataController.Instance()._UserData.DiamondCount >= remainGem)
+                int gemCost = Mathf.Abs(cost);
+                if (DataController.Instance()._UserData.DiamondCount >= gemCost)
                 {
-                    DataController.Instance()._UserData.DiamondCount -= remainGem;
+                    DataController.Instance()._UserData.DiamondCount -= gemCost;
                     GoldTabController.instance.UpdateResource();
 
                     if (level == 0)
@@ -185,7 +185,7 @@ public class newLevelButtonDetail : MonoBehaviour
                 else
                 {
                     Debug.Log("Not Enough Diamond");
-                    int requreDiamondCount = remainGem - DataController.Instance()._UserData.DiamondCount;
+                    int requreDiamondCount = gemCost - DataController.Instance()._UserData.DiamondCount;
                     //Show shop or show Warning
                     WarningController.instance.ShowWarningDiamond(requreDiamondCount);
                 }

@@ -45,7 +45,7 @@ public class newShop : MonoBehaviour
 	private int[] numberPerIndex = {4, 2, 4, 4, 5};
 
 	private string owned = "OWNED: ";
-	private string sprite0 = "<sprite=4>";
+	private string goldText = "<sprite=4>";
 	private string maxSlot = "MAXIMUM SLOT";
 
 	public static newShop instance;
@@ -170,7 +170,7 @@ public class newShop : MonoBehaviour
 		} else {
 			TowerSlotButton.interactable = true;	
 			int price = getPriceForTowerSlot();
-			TowerSlotButtonText.text = price.ToString() + sprite0;
+			TowerSlotButtonText.text = price.ToString() + goldText;
 		}
 		
 		TowerSlotOwnedText.text = owned + _DataController._UserData.SlotTowerCount.ToString();
@@ -579,15 +579,15 @@ public class newShop : MonoBehaviour
         TogglePackInfo(ImagePacks[index], InfoPacks[index]);
     }
 
-    private void TogglePackInfo(GameObject obj1, GameObject obj2) {
-		SoundManager.Instance.PlayToggle(!obj1.activeSelf);
+    private void TogglePackInfo(GameObject image, GameObject info) {
+		SoundManager.Instance.PlayToggle(!image.activeSelf);
 
-		if (obj1.activeSelf) {
-            obj1.SetActive(false);
-            obj2.SetActive(true);
+		if (image.activeSelf) {
+            image.SetActive(false);
+            info.SetActive(true);
         } else {
-            obj1.SetActive(true);
-            obj2.SetActive(false);
+            image.SetActive(true);
+            info.SetActive(false);
         }
     }
 }
