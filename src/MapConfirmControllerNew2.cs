@@ -105,16 +105,14 @@ public class MapConfirmControllerNew2 : MonoBehaviour {
     /// </summary>
     GameObject FindTowerPrefab(int IDPrefab)
     {
-        GameObject go = null;
         for (int i = 0; i < DataController.Instance().MapsFixedDataBlock.TowersData.Count; i++)
         {
             if (DataController.Instance().MapsFixedDataBlock.TowersData[i]._UnitTower.prefabID == IDPrefab)
             {
-				go = DataController.Instance().MapsFixedDataBlock.TowersData[i].PrefabShop;
-                return go;
+				return DataController.Instance().MapsFixedDataBlock.TowersData[i].PrefabShop;
             }
         }
-        return go;
+        return null;
     }
 
     /// <summary>

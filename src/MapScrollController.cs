@@ -108,8 +108,8 @@ public class MapScrollController : MonoBehaviour, IEnhancedScrollerDelegate {
 		// Reload the scroller with the data so it can populate itself
 		this.mapScroller.ReloadData();
 
-		mapScroller.onSnapDone = new System.Action(OnSnapDone);
-		mapScroller.onBeginDrag = new System.Action(OnBeginDrag);
+		mapScroller.onSnapDone = OnSnapDone;
+		mapScroller.onBeginDrag = OnBeginDrag;
 		// As in OnCellViewClick, the jump target is one data index before the cell meant for the
 		// centre, and data index _indexSelect+1 holds map _indexSelect.
 		_curCenterIndex = _indexSelect;

@@ -151,9 +151,9 @@ public class TowerScrollController : MonoBehaviour, IEnhancedScrollerDelegate
 
         NameTower.text = _data[index].data.NameInGame + " lv" + (lvTower + 1).ToString();
 
-        // Type value 0, Gatling and channeling towers show damage plus an area column. The
+        // Standard, Gatling and channeling towers show damage plus an area column. The
         // tower-type branches below then replace the area column.
-        if ((int)_data[index].data._UnitTower.type == 0 || _data[index].data._UnitTower.type == TDTK._TowerType.GatlingTower || _data[index].data._UnitTower.type == TDTK._TowerType.ChannelingTower)
+        if (_data[index].data._UnitTower.type == TDTK._TowerType.Standard || _data[index].data._UnitTower.type == TDTK._TowerType.GatlingTower || _data[index].data._UnitTower.type == TDTK._TowerType.ChannelingTower)
         {
             int dameCurrent = (int)_data[index].data._UnitTower.GetDamageMaxWithLevel(lvTower);
             int dameMax = (int)_data[index].data._UnitTower.GetDamageMaxWithLevel(lvTower + 1);

@@ -103,7 +103,7 @@ public class TutorialManager : MonoBehaviour
 
     private List<int> _rscGain = new List<int>();
 
-    private string textAK = "Defense the Base! <b>Drag out</b> some <material=\"orbitron-light SDF Red\">Machine guns</material>!";
+    private string textDragOutGatling = "Defense the Base! <b>Drag out</b> some <material=\"orbitron-light SDF Red\">Machine guns</material>!";
 
     private static System.Action _onButtonClick;
     private GameObject _curCloneObject;
@@ -755,7 +755,7 @@ public class TutorialManager : MonoBehaviour
             tutDarkBG.gameObject.SetActive(false);
 
             tutTooltip.Show();
-            tutTooltip.ShowContent(textAK, GetButtonBuildClone(towerIdGatling));
+            tutTooltip.ShowContent(textDragOutGatling, GetButtonBuildClone(towerIdGatling));
             tutTooltip.SetNotCloseOnClick();
             
             // Close when player build a Gatling 
@@ -1144,8 +1144,7 @@ public class TutorialManager : MonoBehaviour
     
     private void OnMap6NewWave(int wave)
     {
-        // The wave is compared against the Gatling tower id, so the hint appears on wave 18.
-        if (wave == towerIdGatling)
+        if (wave == 18)
         {
             tutTooltip.Show();
             tutTooltip.ShowContent("Warning: <material=\"orbitron-light SDF Blue\">Reapers</material> can dash when being revealed. Build more <material=\"orbitron-light SDF Green\">Wardens</material>!",

@@ -208,18 +208,17 @@ public class newUpgrade : MonoBehaviour
     /// </summary>
     int getGoldUpgradeTowerData(TowerMapData data)
     {
-        // Despite the name, true here means the tower is in TowerCanBuy.
-        bool isLocked = false;
+        bool isCanBuy = false;
         for (int j = 0; j < _DataController._UserData.TowerCanBuy.Count; j++)
         {
             if (data._UnitTower.prefabID == _DataController._UserData.TowerCanBuy[j])
             {
-                isLocked = true;
+                isCanBuy = true;
                 break;
             }
         }
 
-        if (!isLocked)
+        if (!isCanBuy)
         {
             return 9999999;
         }
@@ -577,9 +576,9 @@ public class newUpgrade : MonoBehaviour
             _range = ((int)(_range * 100)) / 100f;
 
 
-            // Type value 0 and Gatling show DPS as max damage over cooldown. Example: 50 / 0.5 =
+            // Standard and Gatling towers show DPS as max damage over cooldown. Example: 50 / 0.5 =
             // 100.
-            if ((int)UnitData.type == 0 || UnitData.type == _TowerType.GatlingTower)
+            if (UnitData.type == _TowerType.Standard || UnitData.type == _TowerType.GatlingTower)
             {
                 _dps = UnitData.GetDamageMaxWithLevel(i) / UnitData.GetCooldown(i);
                 _dps = ((int)(_dps * 100)) / 100f;

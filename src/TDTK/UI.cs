@@ -28,14 +28,14 @@ namespace TDTK{
 
         //clone any given object
         public static GameObject Clone(GameObject srcObj, string name="", Vector3 posOffset=new Vector3()){
-			GameObject obj=(GameObject)GameObject.Instantiate(srcObj);
+			GameObject obj=GameObject.Instantiate(srcObj);
 			// An empty name keeps the source's name instead of Unity's "(Clone)" suffix.
 			obj.name = name==string.Empty ? srcObj.name : name;
 			obj.transform.SetParent(srcObj.transform.parent);
 			obj.transform.localPosition = srcObj.transform.localPosition+posOffset;
 			// Reparenting keeps world scale, which can leave a non-unit local scale under a scaled
 			// canvas.
-			obj.transform.localScale=new Vector3(1,1,1);
+			obj.transform.localScale=Vector3.one;
 			return obj;
 		}
 		
